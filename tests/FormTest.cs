@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
-using CosmosVirtualPrinter;
 using CosmosVirtualPrinter.Forms;
 using Xunit;
 
