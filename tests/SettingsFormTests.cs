@@ -36,7 +36,7 @@ namespace CosmosVirtualPrinter.Tests
         }
 
         [Fact]
-        public void Cancel_AfterALanguagePreview_BringsBackTheStoredLanguage()
+        public void CancelOrTheCloseBox_AfterALanguagePreview_BringsBackTheStoredLanguage()
         {
             AppSettings.Instance.Save();
             ShowPage2PDF(page2PDF =>
@@ -49,6 +49,14 @@ namespace CosmosVirtualPrinter.Tests
                 });
                 Assert.Equal("EN", AppSettings.Instance.Language);
                 Assert.Equal("Main Folder:", Field<Label>(page2PDF, "lblMainFolder").Text);
+
+                // The title-bar close box, which closes the dialog without any button.
+                WithSettings(page2PDF, settings =>
+                {
+                    Field<ComboBox>(settings, "cboLanguage").SelectedIndex = 2;
+                    settings.Close();
+                });
+                Assert.Equal("EN", AppSettings.Instance.Language);
             });
         }
 

@@ -7,7 +7,7 @@ namespace CosmosVirtualPrinter.Forms
 {
    /// <summary>
    /// Settings dialog. Language and theme choices are written to AppSettings as soon as they
-   /// change, and Cancel undoes them by reloading the stored settings.
+   /// change, and Cancel or the close box undoes them by reloading the stored settings.
    /// </summary>
    public class SettingsForm : Form
    {
@@ -226,6 +226,16 @@ namespace CosmosVirtualPrinter.Forms
          this.Close();
       }
 
+      private void SettingsForm_FormClosed(object sender, FormClosedEventArgs e)
+      {
+         // The title-bar close box returns Cancel without btnCancel_Click, so the preview is
+         // undone here too.
+         if (this.DialogResult != DialogResult.OK)
+         {
+            AppSettings.Load();
+         }
+      }
+
       #region Designer Generated Code
       private System.ComponentModel.IContainer components = null;
       private System.Windows.Forms.Label lblRootFolder;
@@ -363,6 +373,7 @@ namespace CosmosVirtualPrinter.Forms
          this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
          this.Text = "Settings";
          this.Load += new System.EventHandler(this.SettingsForm_Load);
+         this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.SettingsForm_FormClosed);
 
          this.ResumeLayout(false);
          this.PerformLayout();
