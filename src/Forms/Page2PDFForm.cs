@@ -123,6 +123,8 @@ namespace CosmosVirtualPrinter.Forms
             if (!string.IsNullOrEmpty(AppSettings.Instance.LastFolder))
             {
                 txtFolder.Text = AppSettings.Instance.LastFolder;
+                // Restored text matches a suggestion but none was accepted, so the first Enter saves.
+                _autocompleteJustSelected = false;
             }
             if (!string.IsNullOrEmpty(AppSettings.Instance.LastSubFolder))
             {
