@@ -1,6 +1,3 @@
-using System.Windows.Forms;
-using CosmosVirtualPrinter.Localization;
-
 namespace CosmosVirtualPrinter
 {
    /// <summary>
