@@ -57,8 +57,8 @@ namespace CosmosVirtualPrinter.Localization
             {
                 // Upper-cased so the codes match the dictionary keys, e.g. a "fr-CA" UI culture
                 // gives "fr", then "FR".
-                string cult = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToUpperInvariant();
-                switch (cult)
+                string languageCode = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToUpperInvariant();
+                switch (languageCode)
                 {
                     case "FR": return "FR";
                     case "ES": return "ES";
